@@ -48,6 +48,7 @@ namespace NexoImporterFakturXML
         {
             int idGrupTw = UstawieniaFiltrowania.IdGrupTw;
             int? niesprzedaneOdDni = UstawieniaFiltrowania.NiesprzedaneOdDni;
+            DateTime koniec = KoniecOkresu();
 
             return Sfera.Asortymenty
                 .Where(x => idGrupTw == -1 || x.GrupaId == idGrupTw)
@@ -61,7 +62,7 @@ namespace NexoImporterFakturXML
                     TwDostawcaPodstawowy = x.DostawcaPodstawowy,
                     Rodzaj = x.Rodzaj,
                     Stan = Ruchy(x.Id).Sum(r => r.Ilosc),
-                    Sprzedano = Wydano(x.Id, UstawieniaFiltrowania.DataOd, KoniecOkresu()),
+                    Sprzedano = Wydano(x.Id, UstawieniaFiltrowania.DataOd, koniec),
                     OstatniaSprzedaz = Ruchy(x.Id).Where(r => r.Ilosc < 0).Select(r => (DateTime?)r.Data).Max()
                 })
                 // Never issued, or last issued at least N whole days ago.
@@ -96,10 +97,13 @@ namespace NexoImporterFakturXML
             var lista = new List<WartoscWgOkresuObj>();
             DateTime koniec = KoniecOkresu();
 
-            for (DateTime od = UstawieniaFiltrowania.DataOd; od < koniec; od = new DateTime(od.Year, od.Month, 1).AddMonths(1))
+            DateTime od = UstawieniaFiltrowania.DataOd;
+
+            while (od < koniec)
             {
                 DateTime przed = new DateTime(od.Year, od.Month, 1).AddMonths(1);
                 lista.Add(new WartoscWgOkresuObj { Rok = od.Year, Miesiac = od.Month, Wartosc = wartosc(od, przed < koniec ? przed : koniec) });
+                od = przed;
             }
             return lista;
         }
