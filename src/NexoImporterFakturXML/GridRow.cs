@@ -44,7 +44,7 @@ namespace NexoImporterFakturXML
         /// Whole days since the last sale, truncated, so 3.5 days gives 3. Gives null when there is
         /// no date or it is DateTime.MinValue.
         /// </summary>
-        public Int32? OstatniaSprzedazTxt
+        public Int32? DniOdOstatniejSprzedazy
         {
             get
             {

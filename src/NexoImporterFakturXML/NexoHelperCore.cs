@@ -66,7 +66,7 @@ namespace NexoImporterFakturXML
                     OstatniaSprzedaz = Ruchy(x.Id).Where(r => r.Ilosc < 0).Select(r => (DateTime?)r.Data).Max()
                 })
                 // Never issued, or last issued at least N whole days ago.
-                .Where(x => niesprzedaneOdDni == null || x.OstatniaSprzedazTxt == null || x.OstatniaSprzedazTxt >= niesprzedaneOdDni)
+                .Where(x => niesprzedaneOdDni == null || x.DniOdOstatniejSprzedazy == null || x.DniOdOstatniejSprzedazy >= niesprzedaneOdDni)
                 .ToList();
         }
 

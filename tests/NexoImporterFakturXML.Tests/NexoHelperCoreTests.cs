@@ -116,8 +116,8 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal(999, new GridRow { Stan = 5, Sprzedano = 0 }.Wspolczynnik);
             Assert.Equal(0, new GridRow { Stan = 0, Sprzedano = 0 }.Wspolczynnik);
 
-            Assert.Equal(3, new GridRow { OstatniaSprzedaz = DateTime.Now.AddDays(-3.5) }.OstatniaSprzedazTxt);
-            Assert.Null(new GridRow { OstatniaSprzedaz = DateTime.MinValue }.OstatniaSprzedazTxt);
+            Assert.Equal(3, new GridRow { OstatniaSprzedaz = DateTime.Now.AddDays(-3.5) }.DniOdOstatniejSprzedazy);
+            Assert.Null(new GridRow { OstatniaSprzedaz = DateTime.MinValue }.DniOdOstatniejSprzedazy);
         }
 
         [Fact]
