@@ -49,6 +49,8 @@ namespace NexoImporterFakturXML
             int idGrupTw = UstawieniaFiltrowania.IdGrupTw;
             int? niesprzedaneOdDni = UstawieniaFiltrowania.NiesprzedaneOdDni;
             DateTime koniec = KoniecOkresu();
+            // One pass over the movements, grouped by item, instead of one per item.
+            var ruchy = RuchyWMagazynie().ToLookup(x => x.TwId);
 
             return Sfera.Asortymenty
                 .Where(x => idGrupTw == -1 || x.GrupaId == idGrupTw)
@@ -61,9 +63,9 @@ namespace NexoImporterFakturXML
                     TwJm = x.Jm,
                     TwDostawcaPodstawowy = x.DostawcaPodstawowy,
                     Rodzaj = x.Rodzaj,
-                    Stan = Ruchy(x.Id).Sum(r => r.Ilosc),
-                    Sprzedano = Wydano(x.Id, UstawieniaFiltrowania.DataOd, koniec),
-                    OstatniaSprzedaz = Ruchy(x.Id).Where(r => r.Ilosc < 0).Select(r => (DateTime?)r.Data).Max()
+                    Stan = ruchy[x.Id].Sum(r => r.Ilosc),
+                    Sprzedano = Wydano(ruchy[x.Id], UstawieniaFiltrowania.DataOd, koniec),
+                    OstatniaSprzedaz = ruchy[x.Id].Where(r => r.Ilosc < 0).Select(r => (DateTime?)r.Data).Max()
                 })
                 // Never issued, or last issued at least N whole days ago.
                 .Where(x => niesprzedaneOdDni == null || x.DniOdOstatniejSprzedazy == null || x.DniOdOstatniejSprzedazy >= niesprzedaneOdDni)
@@ -72,7 +74,7 @@ namespace NexoImporterFakturXML
 
         public static List<WartoscWgOkresuObj> SprzedazWgOkresow(GridRow daneTw)
         {
-            return WgMiesiecy((od, przed) => Wydano(daneTw.TwId, od, przed));
+            return WgMiesiecy((od, przed) => Wydano(Ruchy(daneTw.TwId), od, przed));
         }
 
         /// <summary>
@@ -117,20 +119,25 @@ namespace NexoImporterFakturXML
         }
 
         /// <summary>
-        /// The item's movements in the chosen warehouse, or in all of them for -1.
+        /// The movements in the chosen warehouse, or in all of them for -1.
         /// </summary>
-        private static IEnumerable<RuchMagazynowy> Ruchy(int twId)
+        private static IEnumerable<RuchMagazynowy> RuchyWMagazynie()
         {
             int idMag = UstawieniaFiltrowania.IdMag;
-            return Sfera.Ruchy.Where(x => x.TwId == twId && (idMag == -1 || x.MagId == idMag));
+            return Sfera.Ruchy.Where(x => idMag == -1 || x.MagId == idMag);
+        }
+
+        private static IEnumerable<RuchMagazynowy> Ruchy(int twId)
+        {
+            return RuchyWMagazynie().Where(x => x.TwId == twId);
         }
 
         /// <summary>
-        /// The issued quantity, from od to before przed.
+        /// The issued quantity in these movements, from od to before przed.
         /// </summary>
-        private static decimal Wydano(int twId, DateTime od, DateTime przed)
+        private static decimal Wydano(IEnumerable<RuchMagazynowy> ruchy, DateTime od, DateTime przed)
         {
-            return Ruchy(twId).Where(x => x.Ilosc < 0 && x.Data >= od && x.Data < przed).Sum(x => -x.Ilosc);
+            return ruchy.Where(x => x.Ilosc < 0 && x.Data >= od && x.Data < przed).Sum(x => -x.Ilosc);
         }
     }
 }
